@@ -52,19 +52,21 @@ public static class Host
 
     static string At(Vector3 p) { return string.Format("{0} {1}", Math.Round(p.x), Math.Round(p.y)); }
 
-    /// <summary>Prints the screen: texts, sprites and images with their screen pixels, playing particles.</summary>
+    /// <summary>Prints the screen: texts, sprites and images with their screen pixels, playing particles.
+    /// Lines that repeat (such as a burst's pieces in one spot) are printed once with their count.</summary>
     public static void Look()
     {
         var cam = Camera.main;
-        foreach (var t in Engine.Find<Text>())
-            Console.WriteLine("text {0} \"{1}\"", t.name, t.text.Replace("\n", "\\n"));
-        foreach (var r in Engine.Find<SpriteRenderer>().Where(r => r.enabled && r.sprite != null && r.color.a > 0))
-            Console.WriteLine("sprite {0} {1} {2}", r.name, r.sprite.name, At(cam.WorldToScreenPoint(r.transform.position)));
-        foreach (var i in Engine.Find<Image>().Where(i => i.enabled))
-            Console.WriteLine("image {0} {1} {2}", i.name, i.sprite == null ? "-" : i.sprite.name, At(i.transform.position));
-        foreach (var p in Engine.Find<ParticleSystem>().Where(p => p.isPlaying))
-            Console.WriteLine("particles {0}", p.name);
+        var lines = Engine.Find<Text>().Select(t => string.Format("text {0} \"{1}\"", t.name, t.text.Replace("\n", "\\n")))
+            .Concat(Engine.Find<SpriteRenderer>().Where(r => r.enabled && r.sprite != null && r.color.a > 0)
+                .Select(r => string.Format("sprite {0} {1} {2}", r.name, Name(r.sprite), At(cam.WorldToScreenPoint(r.transform.position)))))
+            .Concat(Engine.Find<Image>().Where(i => i.enabled).Select(i => string.Format("image {0} {1} {2}", i.name, Name(i.sprite), At(i.transform.position))))
+            .Concat(Engine.Find<ParticleSystem>().Where(p => p.isPlaying).Select(p => "particles " + p.name));
+        foreach (var g in lines.GroupBy(l => l))
+            Console.WriteLine(g.Count() > 1 ? g.Key + " x" + g.Count() : g.Key);
     }
+
+    static string Name(UnityEngine.Sprite s) { return s == null || s.name == "" ? "-" : s.name; }
 
     public static void Main()
     {

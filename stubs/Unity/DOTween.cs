@@ -48,11 +48,18 @@ namespace DG.Tweening
             }
         }
 
+        /// <summary>As DOTween's safe mode: an error inside a callback is logged and the tweens go on.</summary>
+        static void Fire(TweenCallback callback)
+        {
+            try { if (callback != null) callback(); }
+            catch (Exception e) { Debug.LogWarning("An error inside a tween callback was taken care of: " + e); }
+        }
+
         void Start()
         {
             started = true;
             startup();
-            if (onStart != null) onStart();
+            Fire(onStart);
         }
 
         internal void Step(float dt)
@@ -66,11 +73,11 @@ namespace DG.Tweening
             for (; loopsDone < done; loopsDone++)
             {
                 apply(1);
-                if (onStepComplete != null) onStepComplete();
+                Fire(onStepComplete);
                 if (killed) return;
             }
             apply(Eased(t / duration - done));
-            if (onUpdate != null) onUpdate();
+            Fire(onUpdate);
         }
 
         /// <summary>Jumps to the end and fires OnComplete.</summary>
@@ -79,9 +86,9 @@ namespace DG.Tweening
             if (!started) Start();
             killed = true;
             apply(1);
-            if (onUpdate != null) onUpdate();
-            if (onStepComplete != null) onStepComplete();
-            if (onComplete != null) onComplete();
+            Fire(onUpdate);
+            Fire(onStepComplete);
+            Fire(onComplete);
         }
     }
 
