@@ -67,6 +67,18 @@ public static class Play
         return Monsters.First(m => m.Head != null && m.transform.position.y > -1.01f);
     }
 
+    /// <summary>Scores by tapping the head nearest the pumpkin, as fast as monsters come.</summary>
+    public static void Smash(int points)
+    {
+        Func<Monster, bool> risen = m => m.Head != null && m.transform.position.y > -1.01f;
+        for (int target = Score + points; Score < target;)
+        {
+            WaitFor(() => Monsters.Any(risen));
+            Assert.True(GameOn);
+            Tap(Monsters.Where(risen).OrderBy(m => Math.Abs(m.transform.position.x)).First().Head.GetComponent<MonsterPart>());
+        }
+    }
+
     /// <summary>Ends whatever round runs, as the game ends it, and goes back to the main menu.</summary>
     public static void ToMain()
     {
