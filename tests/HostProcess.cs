@@ -1,10 +1,14 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 
 /// <summary>Runs the host as a player starts it: a process fed a command script.</summary>
 public static class HostProcess
 {
+    /// <summary>The services stand-in, on a free loopback port, as the game's proxy.</summary>
+    public static readonly string Services = global::Services.Start("http://127.0.0.1:0").Urls.First();
+
     public static string NewPrefs() { return Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".prefs"); }
 
     public static string Run(string commands, string prefs, Dictionary<string, string> settings = null)

@@ -17,6 +17,7 @@ public static class Play
 
     static Play()
     {
+        Environment.SetEnvironmentVariable("http_proxy", HostProcess.Services);
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Prefs);
         Environment.SetEnvironmentVariable("RANDOM_SEED", "3");
         Console.SetOut(output);

@@ -45,7 +45,8 @@ namespace UnityEngine
         public string error { get; private set; }
         public byte[] bytes { get; private set; }
         public string text { get { return bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes); } }
-        public override bool keepWaiting { get { return !isDone; } }
+        /// <summary>Game time doesn't wait on the wall clock: a request ends within the frame that asks.</summary>
+        public override bool keepWaiting { get { task.Wait(); return false; } }
 
         public WWW(string url) : this(url, new HttpRequestMessage(HttpMethod.Get, url)) { }
         public WWW(string url, WWWForm form) : this(url, new HttpRequestMessage(HttpMethod.Post, url) { Content = form.Content() }) { }
