@@ -52,7 +52,7 @@ public static class Host
 
     static string At(Vector3 p) { return string.Format("{0} {1}", Math.Round(p.x), Math.Round(p.y)); }
 
-    /// <summary>Prints the screen: texts, sprites and images with their screen pixels, playing particles.
+    /// <summary>Prints the screen: texts, sprites and images with their screen pixels, playing particles and sounds.
     /// Lines that repeat (such as a burst's pieces in one spot) are printed once with their count.</summary>
     public static void Look()
     {
@@ -61,7 +61,8 @@ public static class Host
             .Concat(Engine.Find<SpriteRenderer>().Where(r => r.enabled && r.sprite != null && r.color.a > 0)
                 .Select(r => string.Format("sprite {0} {1} {2}", r.name, Name(r.sprite), At(cam.WorldToScreenPoint(r.transform.position)))))
             .Concat(Engine.Find<Image>().Where(i => i.enabled).Select(i => string.Format("image {0} {1} {2}", i.name, Name(i.sprite), At(i.transform.position))))
-            .Concat(Engine.Find<ParticleSystem>().Where(p => p.isPlaying).Select(p => "particles " + p.name));
+            .Concat(Engine.Find<ParticleSystem>().Where(p => p.isPlaying).Select(p => "particles " + p.name))
+            .Concat(Engine.Find<AudioSource>().Where(a => a.isPlaying).Select(a => string.Format(CultureInfo.InvariantCulture, "sound {0} {1:0.##}", a.clip.name, a.volume)));
         foreach (var g in lines.GroupBy(l => l))
             Console.WriteLine(g.Count() > 1 ? g.Key + " x" + g.Count() : g.Key);
     }

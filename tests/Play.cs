@@ -84,6 +84,7 @@ public static class Play
     public static void ToMain()
     {
         if (Ui.state == UiController.UIState.main) return;
+        if (Ui.state == UiController.UIState.help && !GameOn && !Engine.Find<JackoLantern>().Any()) { Do("click GoToMain", "wait 1"); return; }
         WaitFor(() => !GameOn && (Ui.state == UiController.UIState.replay || Ui.state == UiController.UIState.videoPromo), 60);
         Host.Run("wait 1");
         if (Ui.state == UiController.UIState.videoPromo) Do("click CancelButtonPressed", "wait 1");

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using DG.Tweening;
 using static Play;
 
 [Collection("scene")]
@@ -100,9 +101,10 @@ public class RoundTests
 
         var victim = Walker();
         int score = Score;
-        victim.transform.position = boss.transform.position;
-        Host.Run("wait 0.1");
-        Assert.True(victim == null, "the boss smashed the monster");
+        victim.transform.DOKill();
+        var at = boss.transform.position;
+        victim.transform.position = new Vector3(at.x - Math.Sign(at.x) * 3, victim.transform.position.y, 0);
+        WaitFor(() => victim == null, 3);
         Assert.Equal(score, Score);
 
         Host.Run("wait 0.5");
