@@ -28,8 +28,13 @@ public static class Play
     /// <summary>Runs host commands; returns what the game printed meanwhile.</summary>
     public static string Do(params string[] commands)
     {
+        return Printed(() => { foreach (var c in commands) Host.Run(c); });
+    }
+
+    public static string Printed(Action action)
+    {
         output.GetStringBuilder().Clear();
-        foreach (var c in commands) Host.Run(c);
+        action();
         return output.ToString();
     }
 
