@@ -98,7 +98,7 @@ namespace DG.Tweening
     {
         static List<Tween> tweens = new List<Tween>();
 
-        internal static Tweener Make<T>(object target, float duration, Func<T> get, Func<T, float, T> at)
+        internal static Tweener Make<T>(object target, float duration, Func<T> get, Action<T, float> at)
         {
             var tw = new Tweener { target = target, duration = duration };
             T start = default(T);
@@ -110,7 +110,7 @@ namespace DG.Tweening
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
-            return Make<float>(null, duration, () => getter(), (s, p) => { setter(s + (endValue - s) * p); return s; });
+            return Make<float>(null, duration, () => getter(), (s, p) => setter(s + (endValue - s) * p));
         }
 
         public static int Kill(object targetOrId, bool complete = false)
@@ -151,7 +151,6 @@ namespace DG.Tweening
             return DOTween.Make<Vector3>(tr, d, () => local ? tr.localPosition : tr.position, (s, p) =>
             {
                 if (local) tr.localPosition = at(s, p); else tr.position = at(s, p);
-                return s;
             });
         }
 
@@ -190,7 +189,6 @@ namespace DG.Tweening
             return DOTween.Make<Quaternion>(tr, d, () => local ? tr.localRotation : tr.rotation, (s, p) =>
             {
                 if (local) tr.localRotation = at(s, p); else tr.rotation = at(s, p);
-                return s;
             });
         }
 
@@ -207,7 +205,7 @@ namespace DG.Tweening
 
         static Tweener Paint(Component c, float d, Func<Color> get, Action<Color> set, Func<Color, float, Color> at)
         {
-            return DOTween.Make<Color>(c, d, get, (s, p) => { set(at(s, p)); return s; });
+            return DOTween.Make<Color>(c, d, get, (s, p) => set(at(s, p)));
         }
 
         static Color Alpha(Color s, float a, float p) { return new Color(s.r, s.g, s.b, s.a + (a - s.a) * p); }
