@@ -222,11 +222,11 @@ public class UiController : MonoBehaviour
     {
         if (combo > 1)
         {
-            _Instance.ComboBoardOBJ.SetActive(true);
-
             _Instance.ComboBoard.text = combo.ToString();
 
             _Instance.ComboBoardOBJ.transform.DOKill(true);
+
+            _Instance.ComboBoardOBJ.SetActive(true);
 
             _Instance.ComboBoardOBJ.transform.DOScale(1.0f, 0);
 

@@ -52,6 +52,8 @@ public class RoundTests
         var armR = m.Arm_R;
         var torsoSlot = m.Torso.transform.localPosition;
         Tap(m.Torso.GetComponent<MonsterPart>());
+        Assert.True(Ui.ComboBoardOBJ.activeSelf, "a quick second hit shows the combo board");
+        Assert.Equal("2", Ui.ComboBoard.text);
         Assert.Null(m.Arm_R);
         Assert.Null(armR.transform.parent);
         Assert.Same(m.Legs.transform, head.transform.parent);
