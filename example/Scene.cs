@@ -189,6 +189,8 @@ public static class Scene
         mm.AudioOn_Sprite = Blank("AudioOn_Sprite");
         mm.AudioOff_Sprite = Blank("AudioOff_Sprite");
         mm.PumkinSmoke = Make("PumpkinSmoke", null, 0, 0, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        mm.PumkinSmoke.loop = false;
+        mm.PumkinSmoke.duration = 1;
         mm.FireWorks = new[] { -6f, 0f, 6f }.Select(x => Make("FireWorks", null, x, 7, typeof(ParticleSystem)).GetComponent<ParticleSystem>()).ToArray();
 
         var canvas = Make("UI", null, 0, 0, typeof(RectTransform));

@@ -96,9 +96,14 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        bool playing;
+        float startedAt;
+        /// <summary>Stand-in addition, for the host's scene: a burst that ends after duration unless it loops.</summary>
+        public bool loop = true;
+        public float duration = 5;
+        public bool isPlaying { get { return playing && (loop || Time.time - startedAt < duration); } }
+        public void Play() { playing = true; startedAt = Time.time; }
+        public void Stop() { playing = false; }
     }
 
     /// <summary>Orthographic, looking down +z, over a Screen-sized view.</summary>
