@@ -132,7 +132,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void BossesComeMoreOftenAsTheScoreGrows()
+    public void BossesComeMoreOftenAsTheScoreGrows_AndSinkAwayAtTheEnd()
     {
         NewRound();
         foreach (var (score, next) in new[] { (50, 25), (101, 20), (201, 15), (301, 10) })
@@ -144,7 +144,13 @@ public class RoundTests
         }
         Assert.Equal(4, Engine.Find<BossMonster>().Count());
         Set(Masher, "score", 0);
-        LoseRound();
+        WaitFor(() => !GameOn);
+        var boss = Engine.Find<BossMonster>().First();
+        float y = boss.transform.position.y;
+        Host.Run("wait 1");
+        Assert.True(boss.transform.position.y < y - 0.5f, "at the game's end a boss sinks away");
+        Host.Run("wait 3");
+        Assert.Empty(Engine.Find<BossMonster>());
     }
 
     [Fact]
