@@ -1,7 +1,6 @@
 // The host: plays Unity's part. It runs frames in game time and hands the game a player's input.
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;

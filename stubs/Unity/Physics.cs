@@ -61,11 +61,9 @@ namespace UnityEngine
             return Engine.Find<Collider>().Where(c => c.enabled && !c.destroyed);
         }
 
-        static bool Overlap(Collider a, Collider b)
+        static bool Overlap((Collider c, Vector3 min, Vector3 max) a, (Collider c, Vector3 min, Vector3 max) b)
         {
-            a.Box(out var amin, out var amax);
-            b.Box(out var bmin, out var bmax);
-            return amin.x < bmax.x && bmin.x < amax.x && amin.y < bmax.y && bmin.y < amax.y && amin.z < bmax.z && bmin.z < amax.z;
+            return a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y && a.min.z < b.max.z && b.min.z < a.max.z;
         }
 
         /// <summary>Nearest hit among the enabled boxes of active objects on the mask's layers.</summary>
@@ -98,12 +96,14 @@ namespace UnityEngine
         /// <summary>Stand-in addition, run by the frame: pairs with a trigger that begin to overlap.</summary>
         internal static void Step()
         {
-            var all = Live().Where(c => c.Box(out _, out _)).ToList();
+            var all = new List<(Collider c, Vector3 min, Vector3 max)>();
+            foreach (var c in Live())
+                if (c.Box(out var min, out var max)) all.Add((c, min, max));
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
-                    if ((all[i].isTrigger || all[j].isTrigger) && Overlap(all[i], all[j]))
-                        now.Add((all[i], all[j]));
+                    if ((all[i].c.isTrigger || all[j].c.isTrigger) && Overlap(all[i], all[j]))
+                        now.Add((all[i].c, all[j].c));
             foreach (var (a, b) in now.Where(p => !touching.Contains(p)).ToList())
             {
                 if (!a.enabled || !b.enabled) continue;
