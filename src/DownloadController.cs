@@ -195,10 +195,7 @@ public class DownloadRequest
         {
             Debug.LogError(string.Format("DownloadRequest Error:{0} - url:{1}", _download.error, _url));
         }
-        else
-        {
-            _OnComplete(_download);
-        }
+        _OnComplete(_download);
     }
 }
 
@@ -212,6 +209,7 @@ public class FormDownloadRequest : DownloadRequest
         _OnComplete = onComplete;
         _url = url;
         _form = form;
+        _headers = headers;
     }
 
     public float progress
@@ -232,7 +230,9 @@ public class FormDownloadRequest : DownloadRequest
     public IEnumerator Start()
     {
         Debug.Log("Download IEnumerator BEGIN:" + _url);
-        _download = new WWW(_url, _form);
+        Dictionary<string, string> headers = _form.headers;
+        if (_headers != null) foreach (KeyValuePair<string, string> h in _headers) headers[h.Key] = h.Value;
+        _download = new WWW(_url, _form.data, headers);
         yield return _download;
         Debug.Log("Download IEnumerator return");
 

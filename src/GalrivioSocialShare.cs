@@ -54,7 +54,7 @@ public class GalrivioSocialShare : MonoBehaviour
             Debug.LogWarning("ShareToFacebook fail - Need app id");
             return;
         }
-        Application.OpenURL("https://www.facebook.com/dialog/feed?app_id=" + Facebook_ApId + "&picture=" + imageUrl + "&name=" + SpaceHere(name) + "&caption=" + SpaceHere(caption) + "&description=" + SpaceHere(description) + "&redirect_uri=https://facebook.com/");
+        Application.OpenURL("https://www.facebook.com/dialog/feed?app_id=" + Facebook_ApId + "&picture=" + SpaceHere(imageUrl) + "&name=" + SpaceHere(name) + "&caption=" + SpaceHere(caption) + "&description=" + SpaceHere(description) + "&redirect_uri=https://facebook.com/");
     }
 
     void ShareToFB(string name, string caption, string description)
@@ -71,6 +71,6 @@ public class GalrivioSocialShare : MonoBehaviour
 
     string SpaceHere(string val)
     {
-        return val.Replace(" ", "%20");
+        return System.Uri.EscapeDataString(val);
     }
 }

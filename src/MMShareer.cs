@@ -84,6 +84,7 @@ public class MMShareer : MonoBehaviour
 		tex.Apply();
 
 		byte[] bytes = tex.EncodeToPNG ();
+		Destroy (tex);
 
 		WWWForm form = new WWWForm();
 		form.AddBinaryData(ScreenGrabName, bytes);

@@ -188,6 +188,8 @@ public class MonsterMasher : MonoBehaviour {
 
 		combo = 0;
 		high_combo = 0;
+		HS_combo = 0;
+		high_HSCombo = 0;
 
 		bossTrigger = bossTriggerDefault;
 

@@ -34,7 +34,7 @@ public class PromoPanel : MonoBehaviour
 
     void TimerComplete() //end without reward
     {
-        OnComplete(VideoAdController.AdResult.Failed);
+        EndPanel(VideoAdController.AdResult.Failed);
     }
 
     public void VideoButtonPressed() //end with reward

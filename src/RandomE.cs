@@ -73,6 +73,7 @@ public static class RandomE
             subsetLength = 0;
             return sub;
         }
+        array = (T[])array.Clone();
         int n = array.Length;
         while (n > 1)
         {
@@ -82,6 +83,8 @@ public static class RandomE
             array[k] = array[n];
             array[n] = value;
         }
+        if (array.Length < subsetLength)
+            return array;
         for (int i = 0; i < subsetLength; i++)
         {
             sub[i] = array[i];

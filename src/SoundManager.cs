@@ -189,6 +189,8 @@ public class SoundManager : MonoBehaviour
 
         // Clear the channel's existing queue
         channel.ChannelQueue.Clear();
+        channel.TotalDelay = -1;
+        channel.CountDelay = 0;
 
         // If the channel is already using a clip, tell it that its audio clip is now useless
         if (channel.ChannelSource.isPlaying)
@@ -240,7 +242,7 @@ public class SoundManager : MonoBehaviour
     {
         if (!IsPlaying<T>())
         {
-            return Play<T>(clip, volume, 1f);
+            return Play<T>(clip, volume, pitch);
         }
 
         AudioChannel channel = LastChannel<T>();
@@ -372,14 +374,14 @@ public class SoundManager : MonoBehaviour
         List<AudioChannel> channels = Channels<T>();
         channels.ForEach(channel =>
         {
-            channel.ChannelSource.Stop();
-            channel.ChannelQueue.Clear();
-
             if (channel.ChannelSource.isPlaying)
             {
                 ClipFinished<T>(channel.ChannelSource.clip, channel.ChannelSource);
                 channel.WasPlaying = false;
             }
+
+            channel.ChannelSource.Stop();
+            channel.ChannelQueue.Clear();
         });
     }
 
@@ -667,7 +669,7 @@ public class SoundManager : MonoBehaviour
                 {
                     // Update all existing channels
                     Channels<T>().ForEach(n => n.UpdateVolume());
-                });
+                }).SetTarget(Instance()._typeProcessors[typeof(T)]);
 
         }
         else

@@ -42,8 +42,8 @@ public class SpriteExlodeData
         {
             for (int y = 0; y < cuts; y++)
             {
-                spriteCutsInfo.x = newData.spriteWidth * x;
-                spriteCutsInfo.y = newData.spriteHeight * y;
+                spriteCutsInfo.x = original.textureRect.x + newData.spriteWidth * x;
+                spriteCutsInfo.y = original.textureRect.y + newData.spriteHeight * y;
 
                 Sprite tmpsprite = Sprite.Create(original.texture, spriteCutsInfo, Vector2.zero, newData.pixelsPerUnit);
 

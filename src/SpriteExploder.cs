@@ -89,7 +89,7 @@ public class SpriteExploder : MonoBehaviour {
 		myParts.transform.localRotation = ExplodeTarget.transform.localRotation;
 		myParts.transform.localScale = ExplodeTarget.transform.localScale;
 
-		myParts.transform.localPosition = new Vector3(myParts.transform.localPosition.x - exData.pivotOffset.x, myParts.transform.localPosition.y - exData.pivotOffset.y, myParts.transform.localPosition.z);
+		myParts.transform.localPosition = new Vector3(myParts.transform.localPosition.x - exData.pivotOffset.x * exData.WorldWidth * exData.spriteCuts, myParts.transform.localPosition.y - exData.pivotOffset.y * exData.WorldHeight * exData.spriteCuts, myParts.transform.localPosition.z);
 	}
 
 	void Cleanup(){

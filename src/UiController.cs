@@ -133,7 +133,7 @@ public class UiController : MonoBehaviour
         {
             MMSoundController.PlaySound(MMSoundController.Instance.MenuWoosh, 1.0f);
 
-            ActivePanel.transform.DOLocalMoveY(UIPanelOffScreenPos[previousState].y, UITransitionTime).SetEase(Ease.InBack).
+            ActivePanel.transform.DOMoveY(UIPanelOffScreenPos[previousState].y, UITransitionTime).SetEase(Ease.InBack).
             OnComplete(setUiStateStep2);
 
         }

@@ -41,10 +41,10 @@ public class HelperTests
 
         var array = Enumerable.Range(0, 10).ToArray();
         var sub = RandomE.GetShuffledSubset(array, 3);
-        Assert.Equal(array.Take(3), sub);
-        Assert.Equal(Enumerable.Range(0, 10), array.OrderBy(x => x));
+        Assert.Equal(3, sub.Distinct().Count(array.Contains));
+        Assert.Equal(Enumerable.Range(0, 10), array);
         Assert.Empty(RandomE.GetShuffledSubset(array, -2));
-        Assert.Throws<IndexOutOfRangeException>(() => RandomE.GetShuffledSubset(array, 11));
+        Assert.Equal(Enumerable.Range(0, 10), RandomE.GetShuffledSubset(array, 11).OrderBy(x => x));
     }
 
     [Fact]

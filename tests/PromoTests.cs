@@ -56,7 +56,8 @@ public class PromoTests
         Assert.InRange(Ui.PromoPanel.GetComponent<PromoPanel>().ProgressBar.transform.localScale.x, 0.3f, 0.7f);
         Host.Run("wait 8");
         Assert.Equal(UiController.UIState.videoPromo, Ui.state);
-        Host.Run("wait 2");
+        WaitFor(() => Ui.state == UiController.UIState.replay, 2);
+        Assert.DoesNotContain("Ad shown", Do("click VideoButtonPressed", "wait 1"));
         Assert.Equal(UiController.UIState.replay, Ui.state);
         Assert.Equal(lost + 1, UserData.PumkinsLost);
     }

@@ -209,4 +209,13 @@ public class RoundTests
         Assert.Equal("0", Ui.scoreBoard.text);
         Assert.Equal(0, Score);
     }
+
+    [Fact]
+    public void TheBurstCutsTheSpritesOwnPartOfItsTexture()
+    {
+        var fromSheet = UnityEngine.Sprite.Create(new Texture2D(128, 128), new Rect(64, 32, 64, 64), new Vector2(0.5f, 0.5f), 64);
+        var parts = SpriteExlodeData.NewData(fromSheet).Parts;
+        Assert.Equal(new Rect(64, 32, 8, 8), parts[0].rect);
+        Assert.Equal(new Rect(120, 88, 8, 8), parts[63].rect);
+    }
 }

@@ -29,9 +29,9 @@ public class ShareTests
         Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
         Assert.Equal(new byte[] { 0, 0, 5, 0, 0, 0, 2, 208 }, png.Skip(16).Take(8));
         Assert.Contains("OpenURL: http://twitter.com/intent/tweet?text=" + WWW.EscapeURL("I just played #SnowmanSmasher Can you beat my score? " + links[0].Item2 + " Find out at www.LandingPage.com") + "&lang=en", output);
-        var facebook = "OpenURL: https://www.facebook.com/dialog/feed?app_id=123&picture={0}&name=Snowman%20Smasher&caption=New%20Snowman%20Smasher%20Score!&description=I%20just%20got%200%20in%20Snowman%20Smasher!%20Can%20you%20beat%20me?&redirect_uri=https://facebook.com/";
-        Assert.Contains(string.Format(facebook, links[0].Item1), output);
-        Assert.Contains(string.Format(facebook, links[1].Item1), output);
+        var facebook = "OpenURL: https://www.facebook.com/dialog/feed?app_id=123&picture={0}&name=Snowman%20Smasher&caption=New%20Snowman%20Smasher%20Score%21&description=I%20just%20got%200%20in%20Snowman%20Smasher%21%20Can%20you%20beat%20me%3F&redirect_uri=https://facebook.com/";
+        Assert.Contains(string.Format(facebook, System.Uri.EscapeDataString(links[0].Item1)), output);
+        Assert.Contains(string.Format(facebook, System.Uri.EscapeDataString(links[1].Item1)), output);
     }
 
     [Fact]
@@ -98,6 +98,16 @@ public class DownloadTests
         Host.Run("wait 0.1");
         Assert.Equal(0, errors);
         Assert.Contains((9, "bytes", 1), Services.Installs);
+
+        var missing = link + "-gone";
+        dc.StartDownload(missing, w => errors++);
+        Host.Run("wait 0.1");
+        dc.StartDownload(missing, w => errors++);
+        Host.Run("wait 0.1");
+        Assert.Equal(2, errors);
+        dc.StartDownload(Images, w => errors += w.error == null ? 0 : 1, form, new Dictionary<string, string> { { "Content-Type", "application/json" } });
+        Host.Run("wait 0.1");
+        Assert.Equal(3, errors);
     }
 
     [Fact]

@@ -104,9 +104,16 @@ public class SoundTests
         Assert.InRange(source.volume, 0.13f, 0.24f);
         Host.Run("wait 0.6");
         Assert.Equal(0.25f, source.volume, 3);
+        SoundManager.FadeVolume<MU>(0, 2);
+        SoundManager.FadeVolume<MU>(1, 0.5f);
+        Host.Run("wait 2.1");
+        Assert.Equal(0.25f, source.volume, 3);
         Assert.Equal(0.5f, SoundManager.GetVolume<MU>());
         SoundManager.SetVolume<MU>(1);
         SoundManager.SetPitch<MU>(1);
+        SoundManager.StopAll<MU>();
+        SoundManager.Queue<MU>(Clip("Q"), 1, 1.5f);
+        Assert.Equal(1.5f, Engine.Find<AudioSource>().Single(s => s.isPlaying && s.clip.name == "Q").pitch);
         SoundManager.StopAll<MU>();
     }
 
@@ -149,6 +156,17 @@ public class SoundTests
         Host.Run("wait 0.3");
         Assert.True(SoundManager.IsPlaying(next));
         Assert.Equal(0, SoundManager.GetQueuedClips<SFX>());
+
+        SoundManager.Play<MU>(first);
+        SoundManager.Queue<MU>(next, 1, 1, 0.3f);
+        Host.Run("wait 0.6");
+        AudioClip played = Clip("played", 1);
+        SoundManager.Play<MU>(played);
+        Assert.Equal(1f, SoundManager.GetRemainingTime<MU>(), 3);
+        SoundManager.Queue<MU>(Clip("later"), 1, 1, 0.3f);
+        Host.Run("wait 0.5");
+        Assert.True(SoundManager.IsPlaying(played), "the queued clip waits for the one playing");
+        SoundManager.StopAll<MU>();
     }
 }
 

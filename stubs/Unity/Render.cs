@@ -70,6 +70,8 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
+        /// <summary>No atlases here: a sprite lies on its texture where its rect says.</summary>
+        public Rect textureRect { get { return rect; } }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
 

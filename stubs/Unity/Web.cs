@@ -11,6 +11,10 @@ namespace UnityEngine
     {
         internal List<(string name, byte[] data, string file, string mime)> binary = new List<(string, byte[], string, string)>();
         internal List<(string name, string value)> fields = new List<(string, string)>();
+        readonly string boundary = Guid.NewGuid().ToString("N");
+
+        public byte[] data { get { return Content().ReadAsByteArrayAsync().Result; } }
+        public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", Content().Headers.ContentType.ToString() } }; } }
 
         public void AddField(string fieldName, string value) { fields.Add((fieldName, value)); }
 
@@ -22,7 +26,7 @@ namespace UnityEngine
         internal HttpContent Content()
         {
             if (binary.Count == 0) return new FormUrlEncodedContent(fields.ConvertAll(f => new KeyValuePair<string, string>(f.name, f.value)));
-            var m = new MultipartFormDataContent();
+            var m = new MultipartFormDataContent(boundary);
             foreach (var f in fields) m.Add(new StringContent(f.value), f.name);
             foreach (var b in binary)
             {
@@ -49,7 +53,6 @@ namespace UnityEngine
         public override bool keepWaiting { get { task.Wait(); return false; } }
 
         public WWW(string url) : this(url, new HttpRequestMessage(HttpMethod.Get, url)) { }
-        public WWW(string url, WWWForm form) : this(url, new HttpRequestMessage(HttpMethod.Post, url) { Content = form.Content() }) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, Post(url, postData, headers)) { }
 
