@@ -40,7 +40,7 @@ public class DownloadController : MonoBehaviour
     {
         get
         {
-            float prog = ((float)DownloadProgress()) * 100;
+            float prog = DownloadProgress() * 100;
 
             return prog.ToString() + "%";
         }
@@ -61,7 +61,7 @@ public class DownloadController : MonoBehaviour
             val += pair.Value.progress;
         }
 
-        return val / ((float)count);
+        return val / count;
     }
 
     public delegate void DownloadControllerCallback(WWW download);

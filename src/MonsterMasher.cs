@@ -211,7 +211,7 @@ public class MonsterMasher : MonoBehaviour {
 	}
 
 	void SpawnPumpkin(){
-		Jack_Whole = Instantiate (JackOLanternPrefab) as GameObject;
+		Jack_Whole = Instantiate (JackOLanternPrefab);
 
 		Vector3 topOfScreen = Jack_Whole.transform.position;
 
@@ -272,7 +272,7 @@ public class MonsterMasher : MonoBehaviour {
 	}
 
 	void Spawn_Reg(){
-		var monster = Instantiate (MonsterPrefab) as GameObject;
+		var monster = Instantiate (MonsterPrefab);
 
 		monster.transform.parent = MMObjCont.transform;
 
@@ -297,7 +297,7 @@ public class MonsterMasher : MonoBehaviour {
 	}
 
 	void Spawn_Boss(){
-		var monster = Instantiate (BossMonsterPrefab) as GameObject;
+		var monster = Instantiate (BossMonsterPrefab);
 
 		monster.transform.parent = MMObjCont.transform;
 

@@ -11,19 +11,19 @@ public class PostMaster
 
     public static void Log(string message, Priority msgPriority = Priority.normal)
     {
-        if ((int)msgPriority >= (int)PriorityFilter)
+        if (msgPriority >= PriorityFilter)
             Debug.Log(GenerateColourString(msgPriority, message));
     }
 
     public static void LogWarning(string message, Priority msgPriority = Priority.normal)
     {
-        if ((int)msgPriority >= (int)PriorityFilter)
+        if (msgPriority >= PriorityFilter)
             Debug.LogWarning(GenerateColourString(msgPriority, message));
     }
 
     public static void LogError(string message, Priority msgPriority = Priority.normal)
     {
-        if ((int)msgPriority >= (int)PriorityFilter)
+        if (msgPriority >= PriorityFilter)
             Debug.LogError(GenerateColourString(msgPriority, message));
     }
 
