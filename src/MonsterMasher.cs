@@ -42,7 +42,7 @@ public class MonsterMasher : MonoBehaviour {
 	bool GameOn = false;
 
 	float NextSpawn;
-	float spawnRate = 2f;
+	float spawnRate = spawnRate_def;
 	int spawnCount = 1;
 
 	#region Spawn
@@ -276,7 +276,7 @@ public class MonsterMasher : MonoBehaviour {
 
 		monster.transform.parent = MMObjCont.transform;
 
-		float rot = Random.Range (1, spawnCount_max) > 5 ? -1f : 1f;
+		float rot = Random.Range (1, 10) > 5 ? -1f : 1f;
 
 		//randomize pos X
 		float posX = Random.Range (posRange_Min, posRange_Max);
@@ -301,7 +301,7 @@ public class MonsterMasher : MonoBehaviour {
 
 		monster.transform.parent = MMObjCont.transform;
 
-		float rot = Random.Range (1, spawnCount_max) > 5 ? -1f : 1f;
+		float rot = Random.Range (1, 10) > 5 ? -1f : 1f;
 
 		float posX = posRange_Max;
 
@@ -459,7 +459,7 @@ public class MonsterMasher : MonoBehaviour {
 	#region MiscTweens
 	public static void ScreenShake(){
 		Camera.main.DOKill (true);
-		Camera.main.DOShakePosition (spawnRate_mod, .2f, spawnCount_max, 90f);
+		Camera.main.DOShakePosition (.1f, .2f, 10, 90f);
 	}
 	#endregion MiscTweens
 
