@@ -213,11 +213,11 @@ public class MonsterMasher : MonoBehaviour {
 	void SpawnPumpkin(){
 		Jack_Whole = Instantiate (JackOLanternPrefab);
 
-		Vector3 topOfScreen = Jack_Whole.transform.position;
+		Vector3 landingPos = Jack_Whole.transform.position;
 
-		Jack_Whole.transform.Translate (topOfScreen.x, Camera.main.ViewportToWorldPoint (Vector3.up).y + 2f, topOfScreen.z);
+		Jack_Whole.transform.Translate (landingPos.x, Camera.main.ViewportToWorldPoint (Vector3.up).y + 2f, landingPos.z);
 
-		Jack_Whole.transform.DOMove (topOfScreen, UiController.UITransitionTime * 2f)
+		Jack_Whole.transform.DOMove (landingPos, UiController.UITransitionTime * 2f)
 							.SetDelay(UiController.UITransitionTime * 2f)
 							.SetEase(Ease.InExpo)
 							.OnComplete (PumpkinInPlace);
